@@ -81,6 +81,17 @@ public class Form : DirtyNode
     private bool mIsPopForm;
     private bool mOpening;
     private bool mClosing;
+    public Form()
+    {
+    }
+
+    /// <summary>
+    /// The name is the form's own (GuideForm, LoginForm); FormMgr names the object itself.
+    /// </summary>
+    public Form(string formName)
+    {
+    }
+
     /// <summary>
     /// Alpha change per second for both fades: 3 means a full fade from 0 to 1 takes about a third
     /// of a second.

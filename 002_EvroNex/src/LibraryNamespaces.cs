@@ -1,0 +1,8 @@
+// Tool libraries some forms import; nothing of theirs is used.
+namespace GmaTools
+{
+}
+
+namespace CommonLibrary
+{
+}
