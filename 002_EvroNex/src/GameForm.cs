@@ -192,9 +192,10 @@ public class GameForm : Form
 
 		AppStart.Instance.m_UnityPlugin.DoStartMission(mMissionInfo.mOverview.StageID.ToString());
 
-		updateGoldOnGround();
-		// OnReset reads mStepCount and the player path, so it must run after both are reset above.
+		// OnReset reads mStepCount and the player path, so it must run after both are reset above;
+		// the gold goes on the slots OnReset has just bound to this level.
 		OnReset();
+		updateGoldOnGround();
 	}
 
 	protected override void OnShowAfter()

@@ -47,7 +47,7 @@ public class UIWidget : UIRect
 
 public class UISprite : UIWidget
 {
-    [SerializeField] string mSpriteName;
+    [SerializeField] string mSpriteName = string.Empty;
     [SerializeField] UIAtlas mAtlas;
 
     public string spriteName
