@@ -154,7 +154,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool paused;
-        readonly List<AudioClip> oneShots = new List<AudioClip>();
+        readonly List<(AudioClip clip, float volume)> oneShots = new List<(AudioClip clip, float volume)>();
 
         public AudioClip clip;
         public bool loop;
@@ -162,7 +162,7 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
-        public IReadOnlyList<AudioClip> OneShots
+        public IReadOnlyList<(AudioClip clip, float volume)> OneShots
         {
             get { return oneShots; }
         }
@@ -193,7 +193,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            oneShots.Add(clip);
+            oneShots.Add((clip, volumeScale));
         }
     }
 
