@@ -16,6 +16,9 @@ namespace Game.Tests
     public abstract class GameHarness : IDisposable
     {
         protected readonly StringWriter Output = new StringWriter();
+        // What the game and the stand-ins logged (Debug writes to the console).
+        protected readonly StringWriter Log = new StringWriter();
+        readonly TextWriter console = Console.Out;
         protected Host Host;
         protected readonly string SaveFolder;
 
@@ -23,6 +26,7 @@ namespace Game.Tests
         {
             SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = SaveFolder;
+            Console.SetOut(Log);
             ResetEngine();
         }
 
@@ -54,6 +58,30 @@ namespace Game.Tests
             Run("wait 5");
         }
 
+        // Starts the game with the ad manager set up by the test before its first frame.
+        protected void StartGame(Action<AdManager> setUpAds)
+        {
+            Host = new Host(Output);
+            new GameObject("AppStart").AddComponent<AppStart>();
+            setUpAds(Find("AdManager(Clone)").GetComponent<AdManager>());
+            Run("wait 5");
+        }
+
+        protected void ClearLog()
+        {
+            Log.GetStringBuilder().Clear();
+        }
+
+        // Occurrences of a text in the log since it was last cleared.
+        protected int Logged(string text)
+        {
+            string log = Log.ToString();
+            int count = 0;
+            for (int i = log.IndexOf(text); i >= 0; i = log.IndexOf(text, i + text.Length))
+                count++;
+            return count;
+        }
+
         protected void Restart()
         {
             ResetEngine();
@@ -80,6 +108,11 @@ namespace Game.Tests
             GameObject go = Host.FindLast(path);
             Assert.True(go != null, "no active object " + path);
             return go.GetComponent<T>();
+        }
+
+        protected static string Dump(string path)
+        {
+            return Host.Dump(path);
         }
 
         protected static bool Shown(string path)
@@ -133,6 +166,7 @@ namespace Game.Tests
 
         public virtual void Dispose()
         {
+            Console.SetOut(console);
             AssertNoExceptions();
             Engine.Reset();
             if (Directory.Exists(SaveFolder))

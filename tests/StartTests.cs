@@ -22,9 +22,9 @@ namespace Game.Tests
             Assert.InRange(Get<UITexture>("mSplash").alpha, 0.3f, 0.7f);
             Run("wait 1.5");
             Assert.False(Shown("Form/SplashForm"));
-            string menu = Host.Dump("Form/LoginForm");
+            string menu = Dump("Form/LoginForm");
             Assert.Contains("m_player sprite=catStand01@CatSkin1", menu);
-            Assert.Contains("AppStart audio=bgm_ground playing", Host.Dump(null));
+            Assert.Contains("AppStart audio=bgm_ground playing", Dump(null));
         }
 
         [Fact]
