@@ -192,10 +192,9 @@ public class GameForm : Form
 
 		AppStart.Instance.m_UnityPlugin.DoStartMission(mMissionInfo.mOverview.StageID.ToString());
 
-		// OnReset reads mStepCount and the player path, so it must run after both are reset above;
-		// the gold goes on the slots OnReset has just bound to this level.
-		OnReset();
 		updateGoldOnGround();
+		// OnReset reads mStepCount and the player path, so it must run after both are reset above.
+		OnReset();
 	}
 
 	protected override void OnShowAfter()
