@@ -81,6 +81,7 @@ public class Form : DirtyNode
     private bool mIsPopForm;
     private bool mOpening;
     private bool mClosing;
+
     public Form()
     {
     }
