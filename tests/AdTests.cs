@@ -18,11 +18,12 @@ namespace Game.Tests
         }
 
         // An AdManager on its own, started with these Android lists.
-        AdManager Manager(string[] fb, string[] mob, bool videos = false)
+        AdManager Manager(string[] fb, string[] mob, bool videos = false, int timeOut = 60)
         {
             GameObject go = new GameObject("Ads");
             go.AddComponent<UnityThread>();
             AdManager ads = go.AddComponent<AdManager>();
+            ads.TotalTime = timeOut;
             (videos ? ads.fbVideos_Android : ads.fbInterstitials_Android).AddRange(fb);
             (videos ? ads.mobVideos_Android : ads.mobInterstitials_Android).AddRange(mob);
             ads.fbBanner_Android.AddRange(fb);
@@ -93,10 +94,8 @@ namespace Game.Tests
         [Fact]
         public void AShowRequestWithNoAnswerTimesOut()
         {
-            AdManager ads = Manager(new string[0], new string[0], true);
-            ads.TotalTime = 2;
-            ads.InitAd();
-            ads.ClickVideoAds((code, mgs) => codes.Add(code));
+            // No unit to ask: nothing answers the show request, whose count-down runs 2 s + 1.
+            AdManager ads = Manager(new string[0], new string[0], true, 2);
             ads.ShowRewardBasedVideo();
             Frames(174);
             Assert.Empty(codes);
