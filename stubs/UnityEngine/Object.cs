@@ -331,11 +331,6 @@ namespace UnityEngine
                 Engine.HierarchyActivated(gameObject, !wasActive);
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Transform GetChild(int index)
         {
             return children[index];
