@@ -121,6 +121,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStoreTabSelectsItsStoreTypeAndOnlySkinsFillTheList()
+        {
+            Data.jsonStoreData.mListStoreTrails.Add(new GameDataMgr.cStoreItemInfo());
+            Run("click OnClickStore\nclick m_storeTypeGrid/1");
+            Assert.Equal("TRAIL", Get<UILabel>("m_storeTypeGrid/1/lblChapterNum").text);
+            Assert.Equal(new Color(0.6666667f, 0.21568628f, 0.12941177f), Get<UILabel>("m_storeTypeGrid/1/lblChapterNum").color);
+            Assert.False(Shown("m_storeItemGrid/0"));
+            Run("click m_storeTypeGrid/0");
+            Assert.True(Shown("m_storeItemGrid/3/sprIcon"));
+        }
+
+        [Fact]
         public void MusicAndEffectsComeFromTheSoundSettings()
         {
             Assert.Equal("bgm_ground", Music.clip.name);

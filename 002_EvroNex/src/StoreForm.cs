@@ -116,16 +116,9 @@ public class StoreForm : EvroNex.Form
         {
             return;
         }
-		// The cast throws InvalidCastException unless the selected slot is a MissionSelectorSlot.
-		MissionSelectorSlot mmSlot = (MissionSelectorSlot)selectItem;
-        missionItem selectItemData = mmSlot.mi;
-        // Locked entries are ignored; otherwise the game form opens with chapter ID, mission ID
-        // and true.
-        if (selectItemData.bIsLock)
-        {
-            return;
-        }
-        FormParamter fp = new FormParamter((object)selectItemData.dChapterID,(object)selectItemData.dMissionID,(object)true);
-        FormMgr.Instance.pushForm("GameForm", fp);
+		// A tab's name is its store type's: SKIN is eST_SKIN, and so on; the store redraws for it.
+		cStoreType st = selectItem.GetItemData<cStoreType>();
+		mStoreType = (eStoreType)System.Enum.Parse(typeof(eStoreType), "eST_" + st.strName);
+		OnReset();
 	}
 }
