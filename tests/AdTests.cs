@@ -201,6 +201,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAFacebookInterstitialOneDoubleRewardTapPlaysOneVideo()
+        {
+            StartGame();
+            Run("click OnClickEnterGame\nwait 60\nswipe right\nwait 2\nclick goBtnNext\nwait 2");
+            Assert.Equal(1, Logged("Interstitial ad logged impression."));
+            Swipes("down", "right", "up");
+            ClearLog();
+            Run("click btnDoublePrice\nwait 3");
+            Assert.Equal(1, Logged("videoAdsCall=code=2"));
+        }
+
+        [Fact]
         public void TheTestOverlayDrawsItsButtonsAndShowsAVideoAndTheNextInterstitial()
         {
             StartGame("AppStart", "TestAd");

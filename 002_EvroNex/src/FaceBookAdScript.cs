@@ -16,10 +16,10 @@ public class FaceBookAdScript
     public string VideoId;
     public string BannerId;
     /// <summary>
-    /// The interstitial and rewarded video share this one loaded flag, so loading one marks the
-    /// other as ready too.
+    /// The interstitial's and the rewarded video's loaded flags: each is set by its own load and
+    /// cleared by its own show.
     /// </summary>
-    bool isLoaded, bannerLoad;
+    bool isLoaded, isVideoLoaded, bannerLoad;
     bool didClose;
     public FaceBookAdScript()
     {
@@ -218,7 +218,7 @@ public class FaceBookAdScript
             // is reported as a failure.
             if (rewardedVideoAd.IsValid())
             {
-                isLoaded = true;
+                isVideoLoaded = true;
                 didClose = false;
                 Debug.Log("RewardedVideo ad IsValid.");
                 AdManager.instance.FVideoCallBack(0, "loaded");
@@ -274,10 +274,10 @@ public class FaceBookAdScript
             return false;
         }
         Debug.Log("IsValid--"+rewardedVideoAd.IsValid());
-        if (isLoaded && rewardedVideoAd.IsValid())
+        if (isVideoLoaded && rewardedVideoAd.IsValid())
         {
             rewardedVideoAd.Show();
-            isLoaded = false;
+            isVideoLoaded = false;
             return true;
         }
         else
