@@ -126,19 +126,19 @@ public class AdManager : LorneLio.IAdManager
     public void MobVideoCallBack(int code, string mgs)
     {
         // Google video events can arrive off the Unity main thread, so the base class update is
-        // queued onto the next Update; the game callback below still runs on the calling thread,
-        // before the base sees the event.
+        // queued onto the next Update; the game callback runs in the same action, after the base
+        // has seen the event.
         UnityThread.executeInUpdate(() =>
         {
             base.MobVideoCall(code, mgs);
-        });
-        if (code != 1)
-        {
-            if (videoAdsCallBack != null)
+            if (code != 1)
             {
-                videoAdsCallBack.Invoke(code, mgs);
+                if (videoAdsCallBack != null)
+                {
+                    videoAdsCallBack.Invoke(code, mgs);
+                }
             }
-        }
+        });
     }
 
 
