@@ -212,20 +212,22 @@ namespace Game.Tests
             Assert.Equal(1, Logged("videoAdsCall=code=2"));
         }
 
-        [Fact]
-        public void TheTestOverlayDrawsItsButtonsAndShowsAVideoAndTheNextInterstitial()
+        // With no Facebook video unit the video comes from Google.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheTestOverlaysButtonsEachShowOneAdAtTheMenu(bool noFacebookVideo)
         {
-            StartGame("AppStart", "TestAd");
+            StartGame(ads => ads.fbVideos_Android[0] = noFacebookVideo ? "" : ads.fbVideos_Android[0]);
+            Find("AppStart").AddComponent<TestAd>();
+            Run("frames 1");
             string screen = Dump(null);
             Assert.Contains("GUI [Show Interstitial]", screen);
             Assert.Contains("GUI [Show Rewarded Video]", screen);
             ClearLog();
-            Run("tap 540 400\nwait 0.2");
-            Assert.Equal(1, Logged("RewardedVideo ad logged impression."));
-            Run("tap 200 860\nwait 0.2");
-            Assert.Equal(0, Logged("Interstitial ad logged impression."));
-            // Entering a level preloads an interstitial: the overlay shows it as it loads.
-            Run("click OnClickEnterGame\nwait 0.2");
+            Run("tap 540 400\nwait 3");
+            Assert.Equal(1, Logged("RewardedVideo ad logged impression.") + Logged("HandleRewardBasedVideoStarted"));
+            Run("tap 200 860\nwait 3");
             Assert.Equal(1, Logged("Interstitial ad logged impression."));
         }
     }

@@ -38,6 +38,7 @@ public class TestAd : MonoBehaviour
             });
             // Showing waits for the callback, so a click that gets a non-zero code shows nothing.
             AdManager.instance.ClickInterstitialAds (cb);
+            AdManager.instance.LoadInterstitialCache ();
         }
 
         Rect videoScreenButtom = new Rect (buttonX, 0.225f * Screen.height, buttonWidth, buttonHeight);
