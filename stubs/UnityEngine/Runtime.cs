@@ -90,7 +90,7 @@ namespace UnityEngine
         // The host's data folder for this app; tests point it at a folder of their own.
         public static string persistentDataPath
         {
-            get { return dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), identifier); }
+            get { return dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), identifier); }
             set { dataPath = value; }
         }
     }
