@@ -18,11 +18,6 @@ namespace Game.Tests
             get { return Find("AppStart").GetComponents<AudioSource>()[0]; }
         }
 
-        static AudioSource Effects
-        {
-            get { return Find("AppStart").GetComponents<AudioSource>()[1]; }
-        }
-
         [Fact]
         public void TheMenuFliesTheButterflyBackAndForthTurnsTheGroundAndNoAdsOnlyClicks()
         {
@@ -33,11 +28,11 @@ namespace Game.Tests
             Assert.Equal(-firstY, butterfly.from.y);
             Assert.True(butterfly.enabled);
             Assert.True(Find("objGround").transform.localEulerAngles.z > groundAngle);
-            int clicks = Effects.OneShots.Count;
+            ClearLog();
             Run("click OnClickNoAds");
             Assert.EndsWith("LoginForm", TopName);
-            Assert.Equal("click", Effects.OneShots.Last().clip.name);
-            Assert.Equal(clicks + 1, Effects.OneShots.Count);
+            Assert.Equal(1, Logged("AudioSource.PlayOneShot click "));
+            Assert.Equal(1, Logged("AudioSource.PlayOneShot "));
         }
 
         [Fact]
@@ -49,9 +44,9 @@ namespace Game.Tests
             Run("click OnClickChangeBGM");
             Assert.True(Music.isPlaying);
             Run("click OnClickChangeSound");
-            int effects = Effects.OneShots.Count;
+            ClearLog();
             Run("click OnClickChangeLang");
-            Assert.Equal(effects, Effects.OneShots.Count);
+            Assert.Equal(0, Logged("AudioSource.PlayOneShot "));
             Assert.Equal("setting_off", Get<UISprite>("m_sprChangeSound").spriteName);
             Assert.Equal("音乐", Get<UILabel>("m_lblChangeBGM").text);
             Run("click OnClickChangeBGM\nclick SettingForm/OnClickReturn");
@@ -62,8 +57,9 @@ namespace Game.Tests
             Assert.False(Data.mIsGameSoundOpen);
             Run("click OnClickSetting");
             Assert.Equal("音效", Get<UILabel>("m_lblChangeSound").text);
+            ClearLog();
             Run("click OnClickChangeSound");
-            Assert.Equal("click", Effects.OneShots.Last().clip.name);
+            Assert.Equal(1, Logged("AudioSource.PlayOneShot click "));
         }
 
         [Fact]
@@ -138,18 +134,19 @@ namespace Game.Tests
             Assert.Equal("bgm_ground", Music.clip.name);
             Assert.Equal(0.6f, Music.volume);
             Assert.True(Music.loop);
+            ClearLog();
             Run("click OnClickEnterGame\nwait 0.5");
             Assert.Equal("bgm_fighting", Music.clip.name);
             Assert.True(Music.isPlaying);
-            Assert.Equal(("click", 0.8f), (Effects.OneShots.Last().clip.name, Effects.OneShots.Last().volume));
+            Assert.Equal(1, Logged("AudioSource.PlayOneShot click 0.8\n"));
             // The level closes over its complete screen: the ground music again.
             Run("swipe right\nwait 2");
-            Assert.Contains(Effects.OneShots, shot => shot.clip.name == "victory" && shot.volume == 1f);
+            Assert.Equal(1, Logged("AudioSource.PlayOneShot victory 1\n"));
             Assert.Equal("bgm_ground", Music.clip.name);
             // A name missing from the settings plays nothing.
-            int effects = Effects.OneShots.Count;
+            ClearLog();
             GameSoundMgr.Instance.PlaySound("SoundNotInTheSettings");
-            Assert.Equal(effects, Effects.OneShots.Count);
+            Assert.Equal(0, Logged("AudioSource.PlayOneShot "));
         }
 
         [Fact]

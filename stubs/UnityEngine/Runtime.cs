@@ -149,23 +149,17 @@ namespace UnityEngine
         }
     }
 
-    // Keeps the state the sound device would have: a music clip plays until paused; one-shots are
-    // kept in the order they were played.
+    // Keeps the state the sound device would have: a music clip plays until paused; each one-shot
+    // is logged with its clip and volume.
     public class AudioSource : Behaviour
     {
         bool paused;
-        readonly List<(AudioClip clip, float volume)> oneShots = new List<(AudioClip clip, float volume)>();
 
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
 
         public bool isPlaying { get; private set; }
-
-        public IReadOnlyList<(AudioClip clip, float volume)> OneShots
-        {
-            get { return oneShots; }
-        }
 
         public void Play()
         {
@@ -193,7 +187,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            oneShots.Add((clip, volumeScale));
+            Debug.Log("AudioSource.PlayOneShot " + clip.name + " " + volumeScale.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 
