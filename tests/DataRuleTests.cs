@@ -23,6 +23,9 @@ namespace Game.Tests
             Assert.Equal(4u, Data.mAchieveMissionID);
             Assert.Equal(3u, Data.getLastCompleteMission(1));
             Assert.False(Data.isMissionComplete(1, 2));
+            // Replaying an earlier mission keeps the progress.
+            Data.CompleteMission(1, 1, 3);
+            Assert.Equal(4u, Data.mAchieveMissionID);
         }
 
         [Fact]

@@ -182,6 +182,15 @@ namespace Game.Tests
             Assert.Equal(1u, Data.mAchieveMissionID);
             Assert.True(Data.bHaveFreeHelp);
             Assert.Equal("English", Localization.language);
+
+            // A bad value after the skins were read: defaults, skin 1 kept, the file closed.
+            string save = Path.Combine(SaveFolder, "GameData.dat");
+            File.WriteAllText(save, "{ \"strHaveSkin\": \"1-3-\", \"strHaveEnterMission\": \"x-\" }");
+            Restart();
+            Assert.True(Data.isHaveSkin(1) && Data.isHaveSkin(3));
+            Assert.Equal(1u, Data.dPlayerSkin);
+            Data.LoadGameData();
+            Assert.DoesNotContain(Directory.GetFiles("/proc/self/fd"), fd => new FileInfo(fd).LinkTarget == save);
         }
     }
 }

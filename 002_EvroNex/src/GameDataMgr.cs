@@ -330,8 +330,9 @@ public class GameDataMgr
 		// 获取下一关
 		KeyValuePair<uint,uint> rNextMission = getNextMission(inChapterID, inMissionID);
 
-        // 是否有下一关
-		if (dicChapter.ContainsKey(rNextMission.Key))
+        // 是否有下一关; a replay of an earlier stage keeps the progress reached
+		if (dicChapter.ContainsKey(rNextMission.Key) && (rNextMission.Key > mAchieveChapterID
+			|| (rNextMission.Key == mAchieveChapterID && rNextMission.Value > mAchieveMissionID)))
 		{
 			// 记录当前开放关卡
 			mAchieveChapterID = rNextMission.Key;
@@ -730,6 +731,7 @@ public class GameDataMgr
 		dicHaveSkin.Clear();
         dicHaveEnterMission.Clear();
 
+        FileStream fs = null;
         try
         {
             if (!Directory.Exists(ResourcePath.GetLocalPath()))
@@ -738,7 +740,7 @@ public class GameDataMgr
             }
 
             // A missing file throws here, and the catch sets first-run defaults.
-            FileStream fs = new FileStream(ResourcePath.GetLocalPath() + "GameData.dat", FileMode.Open);
+            fs = new FileStream(ResourcePath.GetLocalPath() + "GameData.dat", FileMode.Open);
 
             if (fs != null)
             {
@@ -819,10 +821,11 @@ public class GameDataMgr
         }
         catch (System.Exception)
         {
-            // Any failure while reading, including a bad number, resets settings to defaults;
-            // entries read before the failure stay.
+            // Any failure while reading, including a bad number, closes the file and resets
+            // settings to defaults; entries read before the failure stay.
+            if (fs != null) fs.Close();
             dPlayerSkin = 1;
-            dicHaveSkin.Add(dPlayerSkin, 1);
+            dicHaveSkin[dPlayerSkin] = 1;
             //--------------------------------------------
             // 加载已完成的关卡信息
 
