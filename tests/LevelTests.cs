@@ -67,6 +67,8 @@ namespace Game.Tests
             // Down, then right into a teleporter: warped to its pair, the slide goes on to the block.
             Swipes("down", "right");
             Assert.Equal(new Vector2(1, 6), Cat);
+            // The line runs into the pad warped from and out of the pad landed on.
+            Assert.True(Shown("m_missionGrid/8/sprLineGo4") && Shown("m_missionGrid/43/sprLineGo3"));
             Swipes("up");
             Assert.Equal(new Vector2(1, 2), Cat);
             Assert.True(Data.m_PlayerInfo.mIsGetLock);
@@ -163,6 +165,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheHintOfALevelFiveWideReadsItsCellsByThatWidth()
+        {
+            // Start (0,1), reset cell (3,1), goal (4,1): the hint runs from cell 6 to cell 10.
+            GameDataMgr.missionInfo level = Data.getMission(1, 1);
+            level.jsonMission = JsonUtility.FromJson<GameDataMgr.cJsonMission>(
+                "{\"width\": 5, \"height\": 3, \"layers\": [{\"name\": \"Ground\", \"data\": [2,2,2,2,2, 2,2,2,2,2, 2,2,2,2,2]},"
+                + " {\"name\": \"Object\", \"data\": [0,0,0,0,0, 1,0,0,14,2, 0,0,0,0,0]}]}");
+            level.mOverview.Hint = "6-10";
+            level.parseJson();
+            OpenLevel(1, true);
+            Run("click onClickHelpAds\nwait 0.5");
+            Assert.Equal(5, Data.mPlayerHelpPath.Count);
+            Assert.Equal(new Vector2(3, 1), Data.mPlayerHelpPath[3].mPos);
+            Assert.Equal(eObjectType.eOT_RESET, Data.mPlayerHelpPath[3].mObjectType);
+            Assert.Equal(eObjectType.eOT_GOAL, Data.mPlayerHelpPath[4].mObjectType);
+        }
+
+        [Fact]
         public void TheGuideShowsOnTheFirstTwoLevelsUntilPassedAndTheNextSwipeClosesIt()
         {
             Run("click OnClickEnterGame\nwait 1");
@@ -251,10 +271,10 @@ namespace Game.Tests
             Assert.Equal("mainGameObjStop", Get<UISprite>("PopNewObjForm/mNewItemPanel/0/sprObject").spriteName);
 
             // The demo (100-3: right to the stop cell, right to the goal) plays, reaches the goal
-            // and starts again.
+            // and starts again, the cat hatching anew at the start.
             List<Vector2> seen = new List<Vector2>();
             bool restarted = false;
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < 40 && !restarted; i++)
             {
                 Run("wait 0.5");
                 List<cPathInfo> path = Data.m_DemoPlayerInfo.mPlayerPath;
@@ -263,9 +283,22 @@ namespace Game.Tests
             }
             Assert.Contains(new Vector2(3, 2), seen);
             Assert.True(restarted);
+            Run("wait 1");
+            Assert.Single(Data.m_DemoPlayerInfo.mPlayerPath);
+            Assert.True(Find("mDemo/m_DemoPlayer").transform.localScale.x >= 1f);
             Run("click PopNewObjForm/OnClickReturn");
             Assert.EndsWith("GameForm", TopName);
             Assert.Empty(Data.m_DemoPlayerInfo.mPlayerPath);
+
+            // The teleporter's demo (100-6) draws the cat's line into the pad it warps from and
+            // out of the pad it lands on.
+            for (uint stage = 3; stage <= 5; stage++)
+                Data.CompleteMission(1, stage, 3);
+            Run("click onClickReturn\nclick m_missionGrid/5\nwait 0.5");
+            for (int i = 0; i < 600 && Data.m_DemoPlayerInfo.mPlayerPath.Count < 5; i++)
+                Run("frames 1");
+            Assert.Equal(new Vector2(4, 3), Data.m_DemoPlayerInfo.mPlayerPath[3].mPos);
+            Assert.True(Shown("m_DemoMissionGrid/9/sprLineGo4") && Shown("m_DemoMissionGrid/25/sprLineGo3"));
         }
     }
 }

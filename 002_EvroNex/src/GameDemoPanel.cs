@@ -90,9 +90,7 @@ public class GameDemoPanel : MonoBehaviour {
             return;
         }
         StartCoroutine(updateBorningAnim());
-        // The birth index is built with maxGridColCount (7), not the level width, so the run smoke
-        // only lands on the birth cell when the width is 7.
-        updatePlayerRunSmoke((uint)(mMissionInfo.dBornPoint.y) * maxGridColCount + (uint)(mMissionInfo.dBornPoint.x), slideVector.right);
+        updatePlayerRunSmoke((uint)(mMissionInfo.dBornPoint.y) * mMissionInfo.jsonMission.width + (uint)(mMissionInfo.dBornPoint.x), slideVector.right);
     }
 
     public void updateGoldOnGround()
@@ -409,6 +407,7 @@ public class GameDemoPanel : MonoBehaviour {
             return;
         }
         OnShow();
+        OnShowAfter();
     }
 
     public void Update(){
@@ -692,21 +691,21 @@ public class GameDemoPanel : MonoBehaviour {
                 MainGameSlot temp = nowTransform.GetComponent<MainGameSlot>();
                 temp.updateLine();
             }
-            else if (step == (stepTotal * 2) / 3)
+            if (step == (stepTotal * 2) / 3)
             {
                 //当前点去往
                 nowPathNode.addGoPathNode(inVec, isBack);
                 MainGameSlot temp = nowTransform.GetComponent<MainGameSlot>();
                 temp.updateLine();
             }
-            else if (step == stepTotal / 3)
+            if (step == stepTotal / 3)
             {
                 //下一个点加入
                 nextPathNode.addComePathNode(inVec, isBack);
                 MainGameSlot temp = nextTransform.GetComponent<MainGameSlot>();
                 temp.updateLine();
             }
-            else if (step == 0)
+            if (step == 0)
             {
                 //下一个点准备离开 
                 nextPathNode.addGoPathNode(slideVector.nullVector, isBack);
@@ -843,7 +842,7 @@ public class GameDemoPanel : MonoBehaviour {
     bool checkSelfAfter2Continue(slideVector inVec, mainGameItem NowGridData, bool isBack)
     {
         // Reaching the goal restarts the whole demo through OnShow, which clears the path and step
-        // count.
+        // count, and OnShowAfter, which hatches the cat again.
         if (NowGridData.checkIsGoal())
         {
             updatePlayerStandAnim();

@@ -234,9 +234,7 @@ public class GameForm : Form
 		gridBottomRight.y = (lastPlace.y - m_missionGrid.cellHeight / 2f + m_gamePanel.transform.localPosition.y) * ratio + Screen.height / 2f;
 		StartCoroutine(updateBorningAnim());
 
-		// The spawn cell index here is y * 7 + x, using maxGridColCount rather than the level
-		// width.
-		updatePlayerRunSmoke((uint)mMissionInfo.dBornPoint.y * maxGridColCount + (uint)mMissionInfo.dBornPoint.x, slideVector.right);
+		updatePlayerRunSmoke((uint)mMissionInfo.dBornPoint.y * mMissionInfo.jsonMission.width + (uint)mMissionInfo.dBornPoint.x, slideVector.right);
 
 		if (mMissionInfo.mOverview.ChapterID == 1)
 		{
@@ -778,7 +776,7 @@ public class GameForm : Form
 		{
 			// Help path entries are 1-based cell numbers; 0 and numbers past the grid are skipped,
 			// and the rest are read at number minus one.
-			if(girdIndex == 0 || girdIndex > (listChild.Count - 1))
+			if(girdIndex == 0 || girdIndex > listChild.Count)
 			{
 				continue;
 			}
@@ -890,8 +888,7 @@ public class GameForm : Form
 				newPathInfo = new cPathInfo(new Vector2(nowItem.dPoint.x, nowItem.dPoint.y));
 			}
 
-			// The help cell index is y * 7 + x, using maxGridColCount rather than the level width.
-			uint index = maxGridColCount * (uint)newPathInfo.mPos.y + (uint)newPathInfo.mPos.x;
+			uint index = mMissionInfo.jsonMission.width * (uint)newPathInfo.mPos.y + (uint)newPathInfo.mPos.x;
 			if(index < listChild.Count)
 			{
 				Transform childTransform = listChild[(int)index];
@@ -1080,7 +1077,7 @@ public class GameForm : Form
 
 		// Gold already placed stays on the same cell when the level is redrawn, without rolling
 		// again.
-		if (haveGoldGridIndex > 0)
+		if (haveGoldGridIndex >= 0)
 		{
 			MainGameSlot thisGirdSlot = listChild[haveGoldGridIndex].GetComponent<MainGameSlot>();
 			thisGirdSlot.doGoldOnGround(mMissionInfo.mOverview.DiamondCount);
@@ -1689,26 +1686,26 @@ public class GameForm : Form
             nowPlayerPos += deltaStep;
             m_player.transform.localPosition = nowPlayerPos;
             // With 8 frames the line marks are set when 7, 5, 2 and 0 frames remain; with 1 frame
-            // only the first mark is set.
+            // all four are set at once.
             if(step == (stepTotal - 1))
             {
                 nowPathNode.addGoPathNode(slideVector.nullVector, isBack);
 				MainGameSlot thisGirdSlot = nowTransform.GetComponent<MainGameSlot>();
 				thisGirdSlot.updateLine();
             }
-            else if(step == (stepTotal * 2 / 3))
+            if(step == (stepTotal * 2 / 3))
             {
                 nowPathNode.addGoPathNode(inVec, isBack);
 				MainGameSlot thisGirdSlot = nowTransform.GetComponent<MainGameSlot>();
 				thisGirdSlot.updateLine();
             }
-            else if(step == (stepTotal / 3))
+            if(step == (stepTotal / 3))
             {
                 nextPathNode.addComePathNode(inVec, isBack);
 				MainGameSlot thisGirdSlot = nextTransform.GetComponent<MainGameSlot>();
 				thisGirdSlot.updateLine();
             }
-            else if(step == 0)
+            if(step == 0)
             {
                 nextPathNode.addGoPathNode(slideVector.nullVector, isBack);
 				MainGameSlot thisGirdSlot = nextTransform.GetComponent<MainGameSlot>();
