@@ -73,6 +73,14 @@ namespace Game.Tests
             Frames(1);
             Assert.True(ads.IsBanneLoad());
             Assert.Equal(new[] { 0 }, codes);
+
+            // Asked again while Google's banner still loads, the first request is dropped.
+            AdManager google = Manager(new string[0], new[] { "mob-unit" });
+            codes.Clear();
+            google.LoadBanner();
+            google.LoadBanner();
+            Frames(3);
+            Assert.Equal(new[] { 0 }, codes);
         }
 
         [Fact]

@@ -394,7 +394,9 @@ namespace LorneLio
             {
                 TotalTime = TimeOut;
                 // The coroutine is started by name so that StopCoroutine("CountDown") in the
-                // callbacks can find and stop it.
+                // callbacks can find and stop it; a count-down left by an earlier request stops
+                // first, so only one runs.
+                StopCoroutine("CountDown");
                 StartCoroutine("CountDown");
             }
         }

@@ -282,4 +282,10 @@ public class AdManager : LorneLio.IAdManager
             Debug.Log("videoAdsCallBack--Time out");
         }
     }
+
+    void OnDestroy()
+    {
+        // The Facebook interstitial and rewarded video go with the manager.
+        if (facebookAd != null) facebookAd.OnDestroy();
+    }
 }

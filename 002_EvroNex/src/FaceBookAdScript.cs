@@ -27,9 +27,8 @@ public class FaceBookAdScript
 
     public void LoadBanner(AdPosition adPosition)
     {
-        // Disposes the old banner only if it was shown; an unshown previous banner is just
-        // replaced.
-        if (adView && bannerLoad)
+        // Disposes the previous banner, shown or not, before it is replaced.
+        if (adView)
         {
             adView.Dispose();
         }
@@ -91,6 +90,7 @@ public class FaceBookAdScript
         if (adView != null&&bannerLoad)
         {
             adView.Dispose();
+            adView = null;
             return true;
         }
         return false;
@@ -127,7 +127,8 @@ public class FaceBookAdScript
     }
     public void LoadInterstitial()
     {
-            // Creates a fresh ad per request without disposing the previous interstitial object.
+            // Creates a fresh ad per request, disposing the previous interstitial object.
+            if (interstitialAd != null) interstitialAd.Dispose();
             interstitialAd = new InterstitialAd(InterstitialId);
             interstitialAd.Register(AdManager.instance.gameObject);
             interstitialAd.InterstitialAdDidLoad = (delegate ()
@@ -196,7 +197,7 @@ public class FaceBookAdScript
         }
     }
 
-    void OnDestroy()
+    public void OnDestroy()
     {
         if (interstitialAd != null) interstitialAd.Dispose();
         Debug.Log("InterstitialAdTest was destroyed!");
@@ -209,6 +210,7 @@ public class FaceBookAdScript
 
     public void LoadRewardedVideo()
     {
+        if (rewardedVideoAd != null) rewardedVideoAd.Dispose();
         rewardedVideoAd = new RewardedVideoAd(VideoId);
         rewardedVideoAd.Register(AdManager.instance.gameObject);
         rewardedVideoAd.RewardedVideoAdDidLoad = (delegate ()

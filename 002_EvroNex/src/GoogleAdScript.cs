@@ -55,6 +55,7 @@ public class GoogleAdScript
     {
         if (interstitial != null)
             interstitial.Destroy();
+        interstitial = null;
     }
     
     public void RequesVideo()
@@ -147,13 +148,14 @@ public class GoogleAdScript
         if (bannerView!=null)
         {
             bannerView.Destroy();
+            bannerView = null;
         }
 
     }
     public void RequestBanner(AdPosition adPosition)
     {
-        // Only a loaded banner is destroyed; a banner still loading is replaced without Destroy.
-        if (bannerView != null&&IsBannerLoad)
+        // The previous banner is destroyed, loaded or still loading, before it is replaced.
+        if (bannerView != null)
         {
             bannerView.Destroy();
             bannerView = null;
