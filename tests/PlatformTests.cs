@@ -155,17 +155,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ErrorsAndWarningsAreLoggedOnlyWhileLoggingIsOn()
+        public void LogsErrorsAndWarningsAreWrittenOnlyWhileLoggingIsOn()
         {
             Debuger.EnableLog = false;
             Debuger.Log("plain one");
             Debuger.LogError("error one");
             Debuger.LogWarning("warning one");
             Debuger.EnableLog = true;
+            Debuger.Log("plain two");
             Debuger.LogError("error two");
             Debuger.LogWarning("warning two");
-            Assert.Equal(1, Logged("plain one"));
-            Assert.Equal(0, Logged("error one") + Logged("warning one"));
+            Assert.Equal(0, Logged("plain one") + Logged("error one") + Logged("warning one"));
+            Assert.Equal(1, Logged("plain two"));
             Assert.Equal(1, Logged("Error: error two"));
             Assert.Equal(1, Logged("Warning: warning two"));
         }

@@ -30,8 +30,8 @@ public class ChapterSelectorSlot : UIItemSlot
             return;
         }
 
-        // Only the achieved and fighting marks are toggled here; sprNoAchieve is left as it is.
         NGUITools.SetActive(sprAchieve.gameObject, ci.bIsAchieve);
+        NGUITools.SetActive(sprNoAchieve.gameObject, !ci.bIsAchieve);
         NGUITools.SetActive(sprFighting.gameObject, ci.bIsFighting);
         
         sprChapterIcon.spriteName = ci.sChapterIcon;

@@ -24,7 +24,9 @@ public class Debuger
 
 	public static void Log (object message, Object context)
 	{
-		Debug.Log (message, context);
+		if (EnableLog) {
+			Debug.Log (message, context);
+		}
 	}
 
 	public static void LogError (object message)
@@ -33,8 +35,8 @@ public class Debuger
 	}
 
 	/// <summary>
-	/// Errors and warnings reach the console only while EnableLog is true; a null context links the
-	/// entry to no object.
+	/// Logs, errors and warnings reach the console only while EnableLog is true; a null context
+	/// links the entry to no object.
 	/// </summary>
 	public static void LogError (object message, Object context)
 	{

@@ -659,10 +659,10 @@ public class MainGameSlot : UIItemSlot
                 break;
             case eObjectType.eOT_BLOCK_SEA1:
             case eObjectType.eOT_BLOCK_SEA2:
-                // Sea block cells run the wave here; the ground switch below is skipped by the
-                // return in default only for types not listed in this switch.
+                // Sea block cells run the wave here and return, so the ground switch below does
+                // not run it a second time in the frame.
                 doSeaWaveAnim();
-                break;
+                return;
             case eObjectType.eOT_BLOCK2:
             case eObjectType.eOT_BLOCK3:
             case eObjectType.eOT_BLOCK4:
@@ -721,10 +721,8 @@ public class MainGameSlot : UIItemSlot
             case eObjectType.eOT_KEY:
                 updateKeyEyeAnim();
                 break;
-            // Cell types not listed here return at once, so their sea ground never gets the wave
-            // effect.
             default:
-                return;
+                break;
         }
         switch (mgi.mGroundType)
         {

@@ -143,6 +143,9 @@ public class MissionSelector : Form
         // missions all passed give index 9.
         if (newMissionIndex >= lChildList.Count)
             newMissionIndex = lChildList.Count - 1;
+        // A chapter without missions leaves nothing to select.
+        if (newMissionIndex < 0)
+            return;
         UIItemSlot mi = lChildList[newMissionIndex].GetComponent<UIItemSlot>();
         m_missionGrid.SelectItem = mi;
         m_missionGrid.TargetSelectPos();
