@@ -681,8 +681,8 @@ public class GameDataMgr
 					// Packs chapter, stage and stars into one number: chapter 2, stage 15, 3 stars
 					// gives 20000 + 150 + 3 = 20153. Stars must stay 0 to 9 and stage 0 to 999 or
 					// the fields overlap when read back.
-					uint temp = kv.Key * 10000 + mis.Key * 10 + mis.Value;
-					strPassMission += temp.ToString() + "-";
+					uint packedMission = kv.Key * 10000 + mis.Key * 10 + mis.Value;
+					strPassMission += packedMission.ToString() + "-";
                 }
 			}
             jsonclass["strPassMission"] = new SimpleJSON.JSONData(strPassMission);
@@ -755,13 +755,13 @@ public class GameDataMgr
                 {
                     if (value.Length > 0)
                     {
-                        uint temp = (uint)int.Parse(value);
+                        uint packedMission = (uint)int.Parse(value);
                         // Unpacks the value written by SaveGameData: 20153 gives chapter 2, then
                         // 153 gives stage 15 and 3 stars. The two sides must change together.
-                        uint chapterID = temp / 10000;
-                        uint temp2 = temp % 10000;
-                        uint missionID = temp2 / 10;
-                        uint starLvl = temp2 % 10;
+                        uint chapterID = packedMission / 10000;
+                        uint missionAndStar = packedMission % 10000;
+                        uint missionID = missionAndStar / 10;
+                        uint starLvl = missionAndStar % 10;
 
                         // Passing true only merges stars into the map; it skips the next-mission
                         // step and the save, so loading never writes the file while reading it.

@@ -348,8 +348,8 @@ public class GameDemoPanel : MonoBehaviour {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         if(inGridIndex < childList.Count)
         {
-            MainGameSlot temp = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
-            temp.BlockBeHint(inVec);
+            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
+            slot.BlockBeHint(inVec);
         }
     }
 
@@ -358,8 +358,8 @@ public class GameDemoPanel : MonoBehaviour {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         if (inGridIndex < childList.Count)
         {
-            MainGameSlot temp = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
-            temp.reachScale(0.03f);
+            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
+            slot.reachScale(0.03f);
         }
     }
 
@@ -368,8 +368,8 @@ public class GameDemoPanel : MonoBehaviour {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         if (inGridIndex < childList.Count)
         {
-            MainGameSlot temp = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
-            temp.trapAnim(inVec, isOn);
+            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
+            slot.trapAnim(inVec, isOn);
         }
     }
 
@@ -378,8 +378,8 @@ public class GameDemoPanel : MonoBehaviour {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         if (inGridIndex < childList.Count)
         {
-            MainGameSlot temp = childList[(int)inGridIndex].GetComponent<EvroNex.UIItemSlot>() as MainGameSlot;
-            temp.updateStartRunSmoke(inVec);
+            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<EvroNex.UIItemSlot>() as MainGameSlot;
+            slot.updateStartRunSmoke(inVec);
         }
     }
 
@@ -436,8 +436,8 @@ public class GameDemoPanel : MonoBehaviour {
                         doOpenMissionSuc();
                         return;
                     }
-                    slideVector temp = (slideVector)(mMissionInfo.mHelpPath[(int)mStepCount]);
-                    doScreenslide(temp, false, true);
+                    slideVector stepVec = (slideVector)(mMissionInfo.mHelpPath[(int)mStepCount]);
+                    doScreenslide(stepVec, false, true);
                     mStepCount++;
                     // Long solutions step every 0.3 s so the demo stays short; paths of three
                     // moves or fewer wait the full cdTime between moves.
@@ -528,10 +528,10 @@ public class GameDemoPanel : MonoBehaviour {
             {
                 if (isBack == true) //判断转向方块返回方向
                 {
-                    slideVector temp = GameDataMgr.Instance.m_DemoPlayerInfo.getVecInBack();
-                    if (temp != slideVector.nullVector)
+                    slideVector returnVec = GameDataMgr.Instance.m_DemoPlayerInfo.getVecInBack();
+                    if (returnVec != slideVector.nullVector)
                     {
-                        inVec = temp;
+                        inVec = returnVec;
                     }
                 }
                 else
@@ -688,29 +688,29 @@ public class GameDemoPanel : MonoBehaviour {
             {
                 //当前点刷新准备离开 更新线自身消散动画 下一个点不需要更新只要等角色在身上表演去往动画
                 nowPathNode.addGoPathNode(slideVector.nullVector, isBack);
-                MainGameSlot temp = nowTransform.GetComponent<MainGameSlot>();
-                temp.updateLine();
+                MainGameSlot slot = nowTransform.GetComponent<MainGameSlot>();
+                slot.updateLine();
             }
             if (step == (stepTotal * 2) / 3)
             {
                 //当前点去往
                 nowPathNode.addGoPathNode(inVec, isBack);
-                MainGameSlot temp = nowTransform.GetComponent<MainGameSlot>();
-                temp.updateLine();
+                MainGameSlot slot = nowTransform.GetComponent<MainGameSlot>();
+                slot.updateLine();
             }
             if (step == stepTotal / 3)
             {
                 //下一个点加入
                 nextPathNode.addComePathNode(inVec, isBack);
-                MainGameSlot temp = nextTransform.GetComponent<MainGameSlot>();
-                temp.updateLine();
+                MainGameSlot slot = nextTransform.GetComponent<MainGameSlot>();
+                slot.updateLine();
             }
             if (step == 0)
             {
                 //下一个点准备离开 
                 nextPathNode.addGoPathNode(slideVector.nullVector, isBack);
-                MainGameSlot temp = nextTransform.GetComponent<MainGameSlot>();
-                temp.updateLine();
+                MainGameSlot slot = nextTransform.GetComponent<MainGameSlot>();
+                slot.updateLine();
             }
             yield return new WaitForEndOfFrame();
         }

@@ -624,7 +624,7 @@ public class GameForm : Form
 	private void updatePlayerExpression(GameForm.ePlayerExpressionType inType, slideVector inVec, bool isRightEdge)
 	{
 		float Min = 1;
-        float Max = minGridSize;
+        float Max = 100f;
         // The roll is in [1, 100); below 30 the expression is skipped, so about seven calls in ten
         // show it.
         double chance = GameDataMgr.Instance.mRandomer.NextDouble() * (Max - Min) + Min;
@@ -1009,7 +1009,7 @@ public class GameForm : Form
                 System.Random random = new System.Random();
 				// Next(300, 500) / 100 gives a wait of 3.00 to 4.99 seconds before a bottle may
 				// appear.
-				driftBottleAppearTime = random.Next(300, 500) / minGridSize;
+				driftBottleAppearTime = random.Next(300, 500) / 100f;
             }
 
 			driftBottleAppearTime -= Time.deltaTime;
@@ -1148,19 +1148,19 @@ public class GameForm : Form
 	public void updateInputExpAnim(GameForm.eInputExpAnimType inType, bool isBack = false)
 	{
 		float Min = 1;
-        float Max = minGridSize;
+        float Max = 100f;
         // The roll is in [1, 100), so HAN and MONEY always pass this gate and YUN passes only when
         // it is at most 20, about one in five.
         double chance = GameDataMgr.Instance.mRandomer.NextDouble() * (Max - Min) + Min;
-		if(inType == eInputExpAnimType.eIEAT_HAN && chance > minGridSize)
+		if(inType == eInputExpAnimType.eIEAT_HAN && chance > 100f)
 		{
 			return;
 		}
-		else if(inType == eInputExpAnimType.eIEAT_YUN && chance > (minGridSize / 5))
+		else if(inType == eInputExpAnimType.eIEAT_YUN && chance > (100f / 5))
 		{
 			return;
 		}
-		else if(inType == eInputExpAnimType.eIEAT_MONEY && chance > minGridSize)
+		else if(inType == eInputExpAnimType.eIEAT_MONEY && chance > 100f)
 		{
 			return;
 		}

@@ -140,13 +140,13 @@ public class GameSoundMgr : MonoBehaviour {
 			return;
 		}
 		//尝试加载语音
-		AudioClip  className = getAudioClip(soundPath);
+		AudioClip  clip = getAudioClip(soundPath);
 
-		if (className == null) {
+		if (clip == null) {
 			return;
 		}
 		float  clipvolume = getAudioVolume (soundPath);
-		_SoundSource.PlayOneShot(className,clipvolume); 
+		_SoundSource.PlayOneShot(clip,clipvolume); 
 	}
 
 }

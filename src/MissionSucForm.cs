@@ -83,9 +83,9 @@ public class MissionSucForm : Form
         tweenCenter.PlayForward();
 
 
-        GameDataMgr.cStoreItemInfo item1 = GameDataMgr.Instance.getStoreSkinByID(GameDataMgr.Instance.dPlayerSkin);
+        GameDataMgr.cStoreItemInfo storeSkinInfo = GameDataMgr.Instance.getStoreSkinByID(GameDataMgr.Instance.dPlayerSkin);
         UISprite mSprPlayer = m_player.GetComponent<UISprite>();
-        UIAtlas iAtlas = Resources.Load(item1.strAtlasName, typeof(UIAtlas)) as UIAtlas;
+        UIAtlas iAtlas = Resources.Load(storeSkinInfo.strAtlasName, typeof(UIAtlas)) as UIAtlas;
         mSprPlayer.atlas = iAtlas;
 
         // Both buttons stay hidden until TweenCallBack runs.

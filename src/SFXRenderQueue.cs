@@ -223,22 +223,22 @@ public class SFXRenderQueue : MonoBehaviour
             {
                 for (int i = 0; i < meshes.Count; i++)
                 {
-                    MeshFilter particle = meshes[i];
-                    if (particle == null)
+                    MeshFilter mesh = meshes[i];
+                    if (mesh == null)
                     {
                         continue;
                     }
-                    Renderer ren = particle.GetComponent<Renderer>();
+                    Renderer ren = mesh.GetComponent<Renderer>();
                     ren.material.renderQueue = this._lastQueue;
                 }
                 for (int i = 0; i < skinnedMeshs.Count; i++)
                 {
-                    SkinnedMeshRenderer particle = skinnedMeshs[i];
-                    if (particle == null)
+                    SkinnedMeshRenderer skinnedMesh = skinnedMeshs[i];
+                    if (skinnedMesh == null)
                     {
                         continue;
                     }
-                    Renderer ren = particle.GetComponent<Renderer>();
+                    Renderer ren = skinnedMesh.GetComponent<Renderer>();
                     ren.material.renderQueue = this._lastQueue;
                 }
             }

@@ -183,11 +183,11 @@ namespace GaldeLio
 			GameObject cell = null;
 			if (!mCacheForms.TryGetValue(cellPrefabName, out cell))
 			{
-				UnityEngine.Object temp = Resources.Load("Prefab/" + cellPrefabName);
-				if(temp == null){
+				UnityEngine.Object prefab = Resources.Load("Prefab/" + cellPrefabName);
+				if(prefab == null){
 					return null;
 				}
-				cell = NGUITools.AddChild(GetRoot(), temp as GameObject);
+				cell = NGUITools.AddChild(GetRoot(), prefab as GameObject);
 				if (cell == null){
 					return null;
 				}
