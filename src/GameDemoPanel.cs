@@ -378,7 +378,7 @@ public class GameDemoPanel : MonoBehaviour {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         if (inGridIndex < childList.Count)
         {
-            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<EvroNex.UIItemSlot>() as MainGameSlot;
+            MainGameSlot slot = childList[(int)inGridIndex].GetComponent<MainGameSlot>();
             slot.updateStartRunSmoke(inVec);
         }
     }
@@ -387,7 +387,7 @@ public class GameDemoPanel : MonoBehaviour {
     {
         List<Transform> childList = m_DemoMissionGrid.GetChildList();
         foreach (Transform trans in childList) {
-            MainGameSlot slot = trans.GetComponent<EvroNex.UIItemSlot>() as MainGameSlot;
+            MainGameSlot slot = trans.GetComponent<MainGameSlot>();
             slot.stopRunSmoke();
         }
     }

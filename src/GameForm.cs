@@ -388,7 +388,7 @@ public class GameForm : Form
 		// 15 passes of 1/15 take the scale from 1 down to 0.
 		uint smallFrame = 15;
 
-		Vector3 smallScale = new Vector3(1.0f / (float)smallFrame, 1.0f / (float)smallFrame, 0.0f);
+		Vector3 smallScale = new Vector3(1.0f / smallFrame, 1.0f / smallFrame, 0.0f);
 		Vector3 lastScale = m_player.transform.localScale;
 
 		while(smallFrame != 0)
@@ -741,7 +741,7 @@ public class GameForm : Form
 		if(inGridIndex < listChild.Count)
 		{
 			Transform childTransform = listChild[(int)inGridIndex];
-			MainGameSlot thisGirdSlot = childTransform.GetComponent<UIItemSlot>() as MainGameSlot;
+			MainGameSlot thisGirdSlot = childTransform.GetComponent<MainGameSlot>();
 			thisGirdSlot.updateStartRunSmoke(inVec);
 		}
 	}
@@ -751,7 +751,7 @@ public class GameForm : Form
 		List<Transform> listChild = m_missionGrid.GetChildList();
 		foreach(Transform childTransform in listChild)
 		{
-			MainGameSlot thisGirdSlot = childTransform.GetComponent<UIItemSlot>() as MainGameSlot;
+			MainGameSlot thisGirdSlot = childTransform.GetComponent<MainGameSlot>();
 			thisGirdSlot.stopRunSmoke();
 		}
 	}
@@ -1673,7 +1673,7 @@ public class GameForm : Form
 		Transform nextTransform = childList[(int)nextGridIndex];
 
 		updatePlayerMoveAnim(inVec);
-		Vector3 deltaStep = (nextTransform.localPosition - nowTransform.localPosition) / (float)step;
+		Vector3 deltaStep = (nextTransform.localPosition - nowTransform.localPosition) / step;
 		Vector3 nowPlayerPos = nowTransform.localPosition;
 		int stepTotal = step;
         while(step > 0)

@@ -51,9 +51,8 @@ public class MainGameSlot : UIItemSlot
     {
         base.OnReset();
 
-        // GetItemData already returns the requested type, so the cast only matters if it yields a
-        // base instance; a null result leaves every sprite untouched from the previous binding.
-        mgi = GetItemData<mainGameItem>() as mainGameItem;
+        // A null result leaves every sprite untouched from the previous binding.
+        mgi = GetItemData<mainGameItem>();
         if (mgi == null)
         {
             return;
@@ -402,7 +401,7 @@ public class MainGameSlot : UIItemSlot
                     tweenTrunFlash.PlayForward();
                 }
                 // Next(3, 6) has an exclusive upper bound, giving whole second waits of 3, 4 or 5.
-                turnFlashCD = (float)mRandomer.Next(3, 6);
+                turnFlashCD = mRandomer.Next(3, 6);
             } 
         }
     }
@@ -423,7 +422,7 @@ public class MainGameSlot : UIItemSlot
                     tweenKeyEye.ResetToBeginning();
                     tweenKeyEye.PlayForward();
                 }
-                keyEyeAnimCD = (float)mRandomer.Next(3, 6);
+                keyEyeAnimCD = mRandomer.Next(3, 6);
             } 
         }
     }
@@ -966,7 +965,7 @@ public class MainGameSlot : UIItemSlot
         // A stop cell waits 10 more frames after the pulse and then shows the sleep marker.
         if (mgi.mObjectType == eObjectType.eOT_STOP)
         {
-            uint waitingFrame = (uint)10;
+            uint waitingFrame = 10;
             while (waitingFrame > 0)
             {
                 yield return new WaitForEndOfFrame();

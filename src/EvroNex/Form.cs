@@ -196,7 +196,7 @@ public class Form : DirtyNode
                 // Alpha is clamped to 1 only when it passes the limit, so a fade lasts a whole
                 // number of frames.
                 panel.alpha += Time.deltaTime * this.FadeStep;
-                if(panel.alpha >= (float)1)
+                if(panel.alpha >= 1)
                 {
                     panel.alpha = 1;
                     mOpening = false;
