@@ -32,8 +32,7 @@ public class GameAdsMgr : MonoBehaviour
     {
         TextAsset jsonText = Resources.Load(path) as TextAsset;
         // Throws if the resource is missing, since jsonText is then null.
-        cAdsSetting res = JsonUtility.FromJson<cAdsSetting>(jsonText.text);
-        return res;
+        return JsonUtility.FromJson<cAdsSetting>(jsonText.text);
     }
 	static GameAdsMgr mInstance;
 	public static GameAdsMgr Instance{

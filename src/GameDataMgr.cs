@@ -640,22 +640,19 @@ public class GameDataMgr
 	{
         // Throws if the asset is missing, since the cast result is then null and .text is read.
         TextAsset jsonText = (TextAsset)Resources.Load("dataSetting/storeData");
-		cJsonStoreData rJsonData = JsonUtility.FromJson<cJsonStoreData>(jsonText.text);
-		return rJsonData;
+		return JsonUtility.FromJson<cJsonStoreData>(jsonText.text);
 	}
 
 	public cJsonMissionOverview ReadMissionOverviewJson()
 	{
         TextAsset jsonText = (TextAsset)Resources.Load("dataSetting/missionOverview");
-		cJsonMissionOverview rJsonData = JsonUtility.FromJson<cJsonMissionOverview>(jsonText.text);
-		return rJsonData;
+		return JsonUtility.FromJson<cJsonMissionOverview>(jsonText.text);
 	}
 
 	public cJsonMission ReadMissionJson(string key)
 	{
         TextAsset jsonText = (TextAsset)Resources.Load("dataSetting/missionJson/" + key);
-		cJsonMission rJsonData = JsonUtility.FromJson<cJsonMission>(jsonText.text);
-		return rJsonData;
+		return JsonUtility.FromJson<cJsonMission>(jsonText.text);
 	}
 
 	public void SaveGameData()
@@ -744,8 +741,7 @@ public class GameDataMgr
 
             if (fs != null)
             {
-                SimpleJSON.JSONClass jsonclass = new SimpleJSON.JSONClass();
-                jsonclass = (SimpleJSON.JSONClass)SimpleJSON.JSONNode.LoadFromStream(fs);
+                SimpleJSON.JSONClass jsonclass = (SimpleJSON.JSONClass)SimpleJSON.JSONNode.LoadFromStream(fs);
 
                 //--------------------------------------------
                 // 加载已完成的关卡信息

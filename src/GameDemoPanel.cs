@@ -197,7 +197,6 @@ public class GameDemoPanel : MonoBehaviour {
         uint smallFrame = 15;
         // Shrinks by 1/15 over 15 frames, from 1 to about 0 when the player starts at full size.
         Vector3 smallScale = new Vector3(1 / (float)smallFrame, 1 / (float)smallFrame, 0);
-        Vector3 lastScale = m_DemoPlayer.transform.localScale;
         while (smallFrame != 0)
         {
             m_DemoPlayer.transform.localScale -= smallScale;
@@ -470,9 +469,7 @@ public class GameDemoPanel : MonoBehaviour {
         // Index is row * width + column; on a 5-wide level, (x 2, y 3) maps to 17. Negative
         // coordinates wrap when cast to uint, so off-board points give huge indexes that the
         // callers' bounds checks reject.
-        uint retIndex = (uint)(inPos.y) * mMissionInfo.jsonMission.width + (uint)(inPos.x);
-
-        return retIndex;
+        return (uint)(inPos.y) * mMissionInfo.jsonMission.width + (uint)(inPos.x);
     }
 
     public uint getGridIndexInLastPos()

@@ -389,7 +389,6 @@ public class GameForm : Form
 		uint smallFrame = 15;
 
 		Vector3 smallScale = new Vector3(1.0f / smallFrame, 1.0f / smallFrame, 0.0f);
-		Vector3 lastScale = m_player.transform.localScale;
 
 		while(smallFrame != 0)
 		{
@@ -1270,8 +1269,7 @@ public class GameForm : Form
 		}
 
 		// Cell index is row times level width plus column; in a 7-wide level, x 2 and y 3 give 23.
-		uint index = ((uint)inPos.y * mMissionInfo.jsonMission.width) + (uint)inPos.x;
-		return index;
+		return ((uint)inPos.y * mMissionInfo.jsonMission.width) + (uint)inPos.x;
 	}
 
 	public uint getGridIndexInLastPos()

@@ -27,8 +27,7 @@ public class GameSoundMgr : MonoBehaviour {
 		TextAsset textdatasettingpath = Resources.Load(path) as TextAsset;
 		// The TextAsset must exist under Resources at this path; if it is missing, reading .text
 		// throws before any parsing.
-		cJsonSound soundSetting = JsonUtility.FromJson<cJsonSound> (textdatasettingpath.text);
-		return soundSetting;
+		return JsonUtility.FromJson<cJsonSound> (textdatasettingpath.text);
 	}
 
 	/// <summary>

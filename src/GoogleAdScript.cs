@@ -78,8 +78,6 @@ public class GoogleAdScript
     }
 	public void RequestInterstitial()
     {
-        string AdUnitId = InterstitialId;
-
 		// The previous interstitial is destroyed before replacing it so its handlers stop firing
 		// into the manager.
 		if (this.interstitial != null)
@@ -87,7 +85,7 @@ public class GoogleAdScript
 			this.interstitial.Destroy();
 			this.interstitial= null;
 		}
-		this.interstitial = new InterstitialAd(AdUnitId);
+		this.interstitial = new InterstitialAd(InterstitialId);
 
 		this.interstitial.OnAdLoaded += this.HandleInterstitialLoaded;
 		this.interstitial.OnAdFailedToLoad += this.HandleInterstitialFailedToLoad;
@@ -161,10 +159,9 @@ public class GoogleAdScript
             bannerView = null;
         }
         IsBannerLoad = false;
-        string AdUnitId = BannerId;
 
         // SmartBanner width follows the screen; the position is fixed at creation.
-        bannerView = new BannerView(AdUnitId, AdSize.SmartBanner, adPosition);
+        bannerView = new BannerView(BannerId, AdSize.SmartBanner, adPosition);
 
         // Called when an ad request has successfully loaded.
         bannerView.OnAdLoaded += HandleAdLoaded;

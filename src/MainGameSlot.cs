@@ -1113,7 +1113,6 @@ public class MainGameSlot : UIItemSlot
     public void stopRunSmoke()
     {
         NGUITools.SetActive(sprObjectSmoke.gameObject, false);
-        UISpriteAnimation AnimOfSmoke = sprObjectSmoke.GetComponent<UISpriteAnimation>();
         // The rotation is cleared so the next run starts from the right-facing pose.
         sprObjectSmoke.transform.localEulerAngles = new Vector3(0, 0, 0);
     }

@@ -101,8 +101,7 @@ public class cPlayerInfo
     {
         int rIndex = mPlayerPath.FindIndex(delegate(cPathInfo info)
         {
-            bool rTrue = true;
-            return info.mPos.Equals(inPos) && info.mIsEnable == rTrue;
+            return info.mPos.Equals(inPos) && info.mIsEnable;
         }
         );
         return rIndex != -1;

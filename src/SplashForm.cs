@@ -46,8 +46,7 @@ public class SplashForm : EvroNex.Form
 	
 	protected override void Update () 
 	{
-		var _splashStatus = mSplashStatus;
-		switch(_splashStatus)
+		switch(mSplashStatus)
 		{
 			case eSplashStatus.eSS_0_1:
 			{
