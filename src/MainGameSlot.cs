@@ -483,23 +483,22 @@ public class MainGameSlot : UIItemSlot
                     NGUITools.SetActive(sprLineGo[i].gameObject, pPathInfo.mIsEnable && pPathInfo.mPathNode[i] == 1);
                     if (mgi.mObjectType == eObjectType.eOT_RESET)
                     {
-                        // On a reset cell the line facing the incoming direction is hidden:
-                        // passing up hides slot 2, down hides 1, left hides 4 and right hides 3.
+                        // On a reset cell the line facing the incoming direction is hidden.
                         if (pPathInfo.mPassVec == slideVector.up)
                         {
-                            NGUITools.SetActive(sprLineGo[2].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.down].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.down)
                         {
-                            NGUITools.SetActive(sprLineGo[1].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.up].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.left)
                         {
-                            NGUITools.SetActive(sprLineGo[4].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.right].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.right)
                         {
-                            NGUITools.SetActive(sprLineGo[3].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.left].gameObject, false);
                         }
                     }
                     // Where a player line is shown, the hint line in the same slot is hidden so
@@ -527,19 +526,19 @@ public class MainGameSlot : UIItemSlot
                     {
                         if (pPathInfo.mPassVec == slideVector.up)
                         {
-                            NGUITools.SetActive(sprLineGo[2].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.down].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.down)
                         {
-                            NGUITools.SetActive(sprLineGo[1].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.up].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.left)
                         {
-                            NGUITools.SetActive(sprLineGo[4].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.right].gameObject, false);
                         }
                         else if (pPathInfo.mPassVec == slideVector.right)
                         {
-                            NGUITools.SetActive(sprLineGo[3].gameObject, false);
+                            NGUITools.SetActive(sprLineGo[(int)slideVector.left].gameObject, false);
                         }
                     }
                     if (sprLineGo[i].gameObject.activeInHierarchy)
