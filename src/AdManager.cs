@@ -156,26 +156,26 @@ public class AdManager : LorneLio.IAdManager
         // Clears the loaded flag before trying, so it stays false even when neither network shows
         // an ad.
         interstitialsLoad = false;
-        bool a = googleAd.ShowInterstitial() || facebookAd.ShowInterstitial();
-        Debug.Log("ShowInterstitialIsLoad--" + a);
+        bool isShown = googleAd.ShowInterstitial() || facebookAd.ShowInterstitial();
+        Debug.Log("ShowInterstitialIsLoad--" + isShown);
 
-        return a;
+        return isShown;
     }
 
     public void ShowBannerIsLoad()
     {
         // Short-circuit: the Facebook banner is shown only when no Google banner has loaded.
-        bool a= googleAd.ShowBanner()||facebookAd.ShowBanner(FaceBookBannerPosition());
+        bool isShown= googleAd.ShowBanner()||facebookAd.ShowBanner(FaceBookBannerPosition());
         bannerLoad = false;
-        Debug.Log("banner is show:" + a);
+        Debug.Log("banner is show:" + isShown);
     }
     public void HideBanner()
     {
         // Both networks are hidden unconditionally, so whichever banner is showing disappears.
-        bool a = facebookAd.HideBanner();
-        bool b = googleAd.HideBanner();
-        Debug.Log("fb banner is hide:" + a);
-        Debug.Log("mob banner is hide:" + b);
+        bool fbHidden = facebookAd.HideBanner();
+        bool mobHidden = googleAd.HideBanner();
+        Debug.Log("fb banner is hide:" + fbHidden);
+        Debug.Log("mob banner is hide:" + mobHidden);
     }
     protected override void ShowInterstitial(int type, string mgs)
     {

@@ -513,11 +513,11 @@ public class GameDataMgr
 
     public cStoreItemInfo getStoreSkinByID(uint inID)
     {
-        foreach (var missionifo in jsonStoreData.mListStoreSkins)
+        foreach (var skinInfo in jsonStoreData.mListStoreSkins)
         {
-            if (missionifo.dItemID == inID)
+            if (skinInfo.dItemID == inID)
             {
-                return missionifo;
+                return skinInfo;
             }
         }
 
@@ -530,11 +530,11 @@ public class GameDataMgr
         // Counts the stages of every chapter before this one in enumeration order, plus one. The
         // early break assumes chapter keys were added in rising order, so the overview list must
         // be sorted by chapter.
-        foreach (var mission in dicMissionOverview)
+        foreach (var chapter in dicMissionOverview)
         {
-            if (mission.Key < inChapterID)
+            if (chapter.Key < inChapterID)
             {
-                rReturn += (uint)mission.Value.Count;
+                rReturn += (uint)chapter.Value.Count;
             }
             else
             {
@@ -549,11 +549,11 @@ public class GameDataMgr
         uint rReturn = 0;
         // Same running count, including this chapter; with chapters of 10 and 12 stages, chapter 2
         // ends at 22.
-        foreach (var mission in dicMissionOverview)
+        foreach (var chapter in dicMissionOverview)
         {
-            if (mission.Key <= inChapterID)
+            if (chapter.Key <= inChapterID)
             {
-                rReturn += (uint)mission.Value.Count;
+                rReturn += (uint)chapter.Value.Count;
             }
             else
             {

@@ -216,8 +216,8 @@ public class GameDemoPanel : MonoBehaviour {
             {
                 playerPos = 0;
             }
-            Transform m_PlayerBirthPos = childList[(int)playerPos];
-            m_DemoPlayer.transform.localPosition = m_PlayerBirthPos.localPosition;
+            Transform lastItem = childList[(int)playerPos];
+            m_DemoPlayer.transform.localPosition = lastItem.localPosition;
         }
     }
 

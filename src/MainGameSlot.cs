@@ -751,8 +751,8 @@ public class MainGameSlot : UIItemSlot
         }
         float minValue = 1f;
         float maxValue = 20f;
-        double distance = mRandomer.NextDouble();
-        return (float)(distance * (maxValue - minValue) + minValue);
+        double fraction = mRandomer.NextDouble();
+        return (float)(fraction * (maxValue - minValue) + minValue);
     }
 
     public void doSeaWaveAnim()
@@ -768,8 +768,8 @@ public class MainGameSlot : UIItemSlot
             if (seaWaveCDTime <= 0f)
             {
                 isWaveAnimPlaying = true;
-                float i = getWaveRandomTime();
-                sprWave.spriteName = i > 10f ? "seawave01" : "seawave02";
+                float randomTime = getWaveRandomTime();
+                sprWave.spriteName = randomTime > 10f ? "seawave01" : "seawave02";
                 sprWave.alpha = 0f;
                 NGUITools.SetActive(sprWave.gameObject, true);
                 StartCoroutine(updateSeaWaveAnim());

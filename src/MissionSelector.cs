@@ -146,8 +146,8 @@ public class MissionSelector : Form
         // A chapter without missions leaves nothing to select.
         if (newMissionIndex < 0)
             return;
-        UIItemSlot mi = lChildList[newMissionIndex].GetComponent<UIItemSlot>();
-        m_missionGrid.SelectItem = mi;
+        UIItemSlot slot = lChildList[newMissionIndex].GetComponent<UIItemSlot>();
+        m_missionGrid.SelectItem = slot;
         m_missionGrid.TargetSelectPos();
     }
 

@@ -110,20 +110,20 @@ public class cPlayerInfo
     // 是否是钥匙节点
     public bool isLastKeyInPath(Vector2 inPos)
     {
-        int index = 0;
-        Vector2 posTemp = Vector2.positiveInfinity;
+        int keyCount = 0;
+        Vector2 keyPos = Vector2.positiveInfinity;
         foreach (var pathNode in mPlayerPath)
         {
             if (pathNode.mObjectType == eObjectType.eOT_KEY_HAVE ||
                 pathNode.mObjectType == eObjectType.eOT_KEY)
             {
-                index++;
-                posTemp = pathNode.mPos;
+                keyCount++;
+                keyPos = pathNode.mPos;
             }
         }
 
         // True only when exactly one key step is on the path and it is at this position.
-        return index == 1 && posTemp == inPos;
+        return keyCount == 1 && keyPos == inPos;
     }
 
     public void setEnable(bool isEnable)
