@@ -27,11 +27,11 @@ public class StoreTypeSlot : UIItemSlot
 		// Selected tabs use the reddish color, others the dark brown one.
 		if (st.isSelect)
 		{
-			lblChapterNum.color = new Color (0.6666667f, 0.21568628f, 0.12941177f);
+			lblChapterNum.color = new Color (170.0f / 255, 55.0f / 255, 33.0f / 255);
 		} 
 		else
 		{
-			lblChapterNum.color = new Color (0.15294118f,0.12156863f,0.09803922f);;
+			lblChapterNum.color = new Color (39.0f / 255, 31.0f / 255, 25.0f / 255);
 		}
 
 		lblChapterNum.text = st.strName;
